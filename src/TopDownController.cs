@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TopDownController : MonoBehaviour {
+
+	void Awake () {
+		
+	}
+
+	void FixedUpdate () {
+	}
+}
