@@ -7,7 +7,7 @@ public class ClickToMove : MonoBehaviour
     /// <summary>
     /// While input is blocked, a press started then must be released before clicks move the agent.
     /// </summary>
-    public static bool inputAllowed;
+    public static bool inputAllowed = true;
     bool gottaPressUpFirst;
     PolyNavAgent p;
     /// <summary>

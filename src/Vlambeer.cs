@@ -58,6 +58,14 @@ public class Vlambeer : MonoBehaviour {
 		}
 	}
 
+	void Update () {
+		// Counts the frames of a Sleep down, then wakes time again.
+		if (asleep && --frames <= 0) {
+			Time.timeScale = timescaletemp;
+			asleep = false;
+		}
+	}
+
 	// Use this for initialization
 	void Start () {
 		vlambeer = this;
