@@ -1,4 +1,3 @@
-using PolyNav2D;
 using System.Collections.Generic;
 using UnityEngine;
 

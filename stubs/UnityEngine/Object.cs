@@ -60,6 +60,7 @@ namespace UnityEngine
 		public GameObject() : this("New Game Object") { }
 
 		public GameObject gameObject => this;
+		public static GameObject Find(string name) => Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		internal bool InScene => !destroyed && !transform.root.gameObject.asset;
