@@ -1,0 +1,29 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The engine's statics outlive a test: one test at a time, and each puts back what it set.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Boots a scene of the example, as `dotnet run --project example -- SCENE [SKIPTO]` does.</summary>
+public abstract class Play : IDisposable
+{
+	protected static void Boot(int scene, Manager.SkipTo skipTo = Manager.SkipTo.normalGameplay)
+	{
+		Scenes.SkipTo = skipTo;
+		UnityEngine.Random.InitState(7);
+		GameHost.Boot(Scenes.BuildList, scene);
+	}
+
+	protected static void Wait(float seconds) => GameHost.Run(seconds);
+
+	public virtual void Dispose()
+	{
+		Scenes.SkipTo = Manager.SkipTo.normalGameplay;
+		Egg.secondEgg = false;
+		Manager.doNotSpawnNewShit = false;
+		ButtonFunction.menuOver = false;
+		ClickToMove.inputAllowed = true;
+		Time.timeScale = 1;
+	}
+}
