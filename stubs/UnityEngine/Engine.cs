@@ -269,7 +269,7 @@ namespace UnityEngine
 				bool script = typeof(MonoBehaviour).IsAssignableFrom(t);
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType) || script && !f.IsPublic) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType) || script && !f.IsPublic) continue;
 					f.SetValue(to, Map(f.GetValue(from), map));
 				}
 			}

@@ -81,7 +81,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal void Attach(Component c) { c.go = this; components.Add(c); }
+		internal void Attach(Component c) { c.holder = this; components.Add(c); }
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type)
@@ -123,16 +123,16 @@ namespace UnityEngine
 
 	public class Component : Object
 	{
-		internal GameObject go;
-		public GameObject gameObject => go;
-		public Transform transform => go.transform;
-		public override string name { get => go.name; set => go.name = value; }
-		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+		internal GameObject holder;
+		public GameObject gameObject => holder;
+		public Transform transform => holder.transform;
+		public override string name { get => holder.name; set => holder.name = value; }
+		public T GetComponent<T>() => holder.GetComponent<T>();
+		public Component GetComponent(Type type) => holder.GetComponent(type);
+		public T[] GetComponents<T>() => holder.GetComponents<T>();
+		public T GetComponentInChildren<T>() => holder.GetComponentInChildren<T>();
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => holder.GetComponentsInChildren<T>(includeInactive);
+		public T GetComponentInParent<T>() => holder.GetComponentInParent<T>();
 	}
 
 	public class Behaviour : Component
@@ -145,11 +145,11 @@ namespace UnityEngine
 			{
 				if (value == isEnabled) return;
 				isEnabled = value;
-				if (this is MonoBehaviour b && b.awoken && go.activeInHierarchy && !destroyed)
+				if (this is MonoBehaviour b && b.awoken && holder.activeInHierarchy && !destroyed)
 					Engine.Send(b, value ? "OnEnable" : "OnDisable");
 			}
 		}
-		public bool isActiveAndEnabled => isEnabled && go.activeInHierarchy;
+		public bool isActiveAndEnabled => isEnabled && holder.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
