@@ -29,9 +29,6 @@ namespace PolyNav
 		Vector2[] path;
 		int nextPoint;
 		bool invalidPending;
-		bool hasArrived;
-		Vector2 arrivedGoal;
-		Vector2 arrivedPosition;
 		bool chasing;
 		float walkSpeed;
 		Rigidbody2D body;
@@ -51,11 +48,6 @@ namespace PolyNav
 		public void SetDestination(Vector2 goal)
 		{
 			Vector2 position = transform.position;
-			// Asking again for the goal it already stands at starts no new trip.
-			if (path == null && hasArrived && Vector2.Distance(goal, arrivedGoal) < ArriveDistance
-				&& Vector2.Distance(position, arrivedPosition) < ArriveDistance)
-				return;
-
 			Vector2[] found = null;
 			PolyNav2D map = PolyNav2D.current;
 			if (map != null)
@@ -63,7 +55,6 @@ namespace PolyNav
 			else
 				found = new Vector2[] { position, goal };
 
-			hasArrived = false;
 			if (found == null || found.Length == 0)
 			{
 				path = null;
@@ -73,7 +64,6 @@ namespace PolyNav
 			invalidPending = false;
 			path = found;
 			nextPoint = 0;
-			arrivedGoal = goal;
 		}
 
 		public void Accost()
@@ -173,8 +163,6 @@ namespace PolyNav
 				if (nextPoint >= path.Length)
 				{
 					path = null;
-					hasArrived = true;
-					arrivedPosition = position;
 					if (OnDestinationReached != null)
 						OnDestinationReached();
 					// A new goal set by a handler starts on the next step.

@@ -44,7 +44,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			objects = new List<GameObject>();
+			foreach (var g in objects.ToList()) Kill(g);
 			coroutines = new List<Coroutine>();
 			doomed.Clear();
 			loading.Clear();
