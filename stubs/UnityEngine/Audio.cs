@@ -15,7 +15,6 @@ namespace UnityEngine
 		public float pitch { get; set; } = 1;
 		public float panStereo { get; set; }
 		public AudioClip clip { get; set; }
-		public bool isPlaying { get; private set; }
 		/// <summary>Every clip played, in order (not a Unity member: the record the host reads).</summary>
 		[NonSerialized] public List<AudioClip> played = new List<AudioClip>();
 
@@ -24,8 +23,8 @@ namespace UnityEngine
 			if (clip == null) Debug.LogError("PlayOneShot was called with a null AudioClip.");
 			else played.Add(clip);
 		}
-		public void Play() { isPlaying = true; if (clip != null) played.Add(clip); }
-		public void Stop() => isPlaying = false;
+		public void Play() { if (clip != null) played.Add(clip); }
+		public void Stop() { }
 	}
 
 	public static class AudioListener

@@ -27,7 +27,7 @@ namespace UnityEngine
 	{
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
-		static List<(Object o, double at)> doomed = new List<(Object, double)>();
+		static List<Object> doomed = new List<Object>();
 		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static Action[] buildList = new Action[0];
 		internal static int activeScene, pendingScene = -1;
@@ -172,11 +172,9 @@ namespace UnityEngine
 				!(c.wait is WaitForFixedUpdate || c.wait is WaitForEndOfFrame || c.wait is Coroutine co && !co.done)));
 			SendAll("LateUpdate");
 			Resume(c => c.wait is WaitForEndOfFrame);
-			foreach (var d in doomed.Where(d => d.at <= time).ToList())
-			{
-				doomed.Remove(d);
-				DestroyNow(d.o);
-			}
+			var dying = doomed;
+			doomed = new List<Object>();
+			foreach (var o in dying) DestroyNow(o);
 			Input.EndFrame();
 			frameCount++;
 			var op = loading.FirstOrDefault(o => o.allowSceneActivation);
@@ -189,10 +187,9 @@ namespace UnityEngine
 			if (pendingScene >= 0) Load(pendingScene);
 		}
 
-		internal static void Destroy(Object o, float t)
+		internal static void Destroy(Object o)
 		{
-			if (o == null) return;
-			doomed.Add((o, time + t));
+			if (o != null) doomed.Add(o);
 		}
 
 		internal static void DestroyNow(Object o)
@@ -298,7 +295,7 @@ namespace UnityEngine
 		{
 			pendingScene = -1;
 			foreach (var g in objects.Where(g => g.transform.parent == null && !g.keep).ToList()) DestroyNow(g);
-			foreach (var d in doomed.Where(d => d.o == null).ToList()) doomed.Remove(d);
+			doomed.RemoveAll(o => o == null);
 			activeScene = index;
 			building = true;
 			try { buildList[index](); }
@@ -318,7 +315,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1;
 		public static float realtimeSinceStartup => (float)Engine.realtime;
-		public static int frameCount => Engine.frameCount;
 	}
 
 	public static class Random

@@ -21,8 +21,7 @@ namespace UnityEngine
 		public override int GetHashCode() => base.GetHashCode();
 		public override string ToString() => name + " (" + GetType().Name + ")";
 
-		public static void Destroy(Object o) => Engine.Destroy(o, 0);
-		public static void Destroy(Object o, float t) => Engine.Destroy(o, t);
+		public static void Destroy(Object o) => Engine.Destroy(o);
 		public static void DestroyImmediate(Object o) => Engine.DestroyNow(o);
 		public static void DontDestroyOnLoad(Object o) => (o as GameObject ?? ((Component)o).gameObject).transform.root.gameObject.keep = true;
 
@@ -128,7 +127,6 @@ namespace UnityEngine
 		public Transform transform => holder.transform;
 		public override string name { get => holder.name; set => holder.name = value; }
 		public T GetComponent<T>() => holder.GetComponent<T>();
-		public Component GetComponent(Type type) => holder.GetComponent(type);
 		public T[] GetComponents<T>() => holder.GetComponents<T>();
 		public T GetComponentInChildren<T>() => holder.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => holder.GetComponentsInChildren<T>(includeInactive);
@@ -149,7 +147,6 @@ namespace UnityEngine
 					Engine.Send(b, value ? "OnEnable" : "OnDisable");
 			}
 		}
-		public bool isActiveAndEnabled => isEnabled && holder.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -191,9 +188,7 @@ namespace UnityEngine
 		internal readonly List<Transform> children = new List<Transform>();
 
 		public Vector3 localPosition { get => lp; set => lp = value; }
-		public Quaternion localRotation { get => lr; set => lr = value; }
 		public Vector3 localScale { get => ls; set => ls = value; }
-		public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 
 		public Vector3 position
 		{
@@ -205,13 +200,11 @@ namespace UnityEngine
 			get => parentTransform == null ? lr : parentTransform.rotation * lr;
 			set => lr = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles => rotation.eulerAngles;
 		public Vector3 lossyScale => parentTransform == null ? ls : Vector3.Scale(parentTransform.lossyScale, ls);
 
 		public Transform parent { get => parentTransform; set => SetParent(value, true); }
 		public Transform root => parentTransform == null ? this : parentTransform.root;
-		public int childCount => children.Count;
-		public Transform GetChild(int i) => children[i];
 
 		public void SetParent(Transform p, bool worldPositionStays)
 		{

@@ -31,7 +31,6 @@ namespace UnityEngine
 		public Collider2D collider { get; internal set; }
 		public Vector2 point { get; internal set; }
 		public float distance { get; internal set; }
-		public Transform transform => collider != null ? collider.transform : null;
 		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
 

@@ -36,12 +36,10 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) => Up("mouse" + button);
 		public static bool GetKey(KeyCode key) => Held("key" + key);
 		public static bool GetKeyDown(KeyCode key) => Down("key" + key);
-		public static bool GetKeyUp(KeyCode key) => Up("key" + key);
 		public static bool GetButton(string name) => Held("button" + name);
 		public static bool GetButtonDown(string name) => Down("button" + name);
 		public static bool GetButtonUp(string name) => Up("button" + name);
 		public static float GetAxisRaw(string name) => axes.TryGetValue(name, out var v) ? v : 0;
-		public static float GetAxis(string name) => GetAxisRaw(name);
 	}
 
 	public static class Screen
