@@ -169,7 +169,7 @@ namespace UnityEngine
 			RunStarts();
 			SendAll("Update");
 			Resume(c => c.frame < frameCount && (c.wait is WaitForSeconds ? time >= c.resumeAt - 1e-6 :
-				!(c.wait is WaitForFixedUpdate || c.wait is WaitForEndOfFrame || c.wait is Coroutine co && !co.done)));
+				!(c.wait is WaitForFixedUpdate || c.wait is WaitForEndOfFrame)));
 			SendAll("LateUpdate");
 			Resume(c => c.wait is WaitForEndOfFrame);
 			var dying = doomed;
@@ -261,8 +261,9 @@ namespace UnityEngine
 
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
-			for (var t = from.GetType(); t != typeof(Component) && t != typeof(MonoBehaviour); t = t.BaseType)
+			for (var t = from.GetType(); t != typeof(Component); t = t.BaseType)
 			{
+				if (t == typeof(MonoBehaviour)) continue;
 				bool script = typeof(MonoBehaviour).IsAssignableFrom(t);
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
