@@ -37,10 +37,10 @@ namespace UnityEngine
 		internal static bool inFixed;
 		internal static int frameCount;
 
-		internal static IEnumerable<GameObject> SceneObjects() => objects.Where(g => g.InScene).ToList();
-		static IEnumerable<MonoBehaviour> Live() => SceneObjects().Where(g => g.activeInHierarchy)
-			.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList()
-			.Where(b => !b.destroyed && b.awoken && b.enabled && b.gameObject.activeInHierarchy);
+		/// <summary>The active objects of the scene, and their components of type T.</summary>
+		internal static List<GameObject> SceneObjects() => objects.Where(g => g.InScene && g.activeInHierarchy).ToList();
+		internal static List<T> Components<T>() => SceneObjects().SelectMany(g => g.components.OfType<T>()).ToList();
+		static IEnumerable<MonoBehaviour> Live() => Components<MonoBehaviour>().Where(b => !b.destroyed && b.awoken && b.enabled);
 
 		internal static void Reset()
 		{
@@ -162,7 +162,7 @@ namespace UnityEngine
 				RunStarts();
 				SendAll("FixedUpdate");
 				Resume(c => c.wait is WaitForFixedUpdate);
-				foreach (var body in SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList())
+				foreach (var body in Components<Rigidbody2D>())
 					body.transform.position += (Vector3)body.velocity * Time.fixedDeltaTime;
 				inFixed = false;
 			}

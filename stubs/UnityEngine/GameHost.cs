@@ -51,10 +51,9 @@ namespace UnityEngine
 			Engine.gizmoPass = true;
 			try
 			{
-				var all = Engine.SceneObjects().Where(g => g.activeInHierarchy).ToList();
-				foreach (var b in all.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
+				foreach (var b in Engine.Components<MonoBehaviour>())
 					if (!b.destroyed && b.enabled) Engine.Send(b, "OnDrawGizmos");
-				var selected = all.FirstOrDefault(g => g.name == picked);
+				var selected = GameObject.Find(picked);
 				if (selected != null)
 					foreach (var b in selected.GetComponents<MonoBehaviour>()) Engine.Send(b, "OnDrawGizmosSelected");
 			}
@@ -65,7 +64,7 @@ namespace UnityEngine
 		public static string Show()
 		{
 			var text = new StringBuilder();
-			foreach (var g in Engine.SceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy)) List(g, 0, text);
+			foreach (var g in Engine.SceneObjects().Where(g => g.transform.parent == null)) List(g, 0, text);
 			return text.ToString();
 		}
 

@@ -33,8 +33,7 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			var found = Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components)
-				.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToList();
+			var found = Engine.Components<Component>().Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToList();
 			var array = Array.CreateInstance(type, found.Count);
 			for (int i = 0; i < found.Count; i++) array.SetValue(found[i], i);
 			return (Object[])array;
@@ -59,7 +58,7 @@ namespace UnityEngine
 		public GameObject() : this("New Game Object") { }
 
 		public GameObject gameObject => this;
-		public static GameObject Find(string name) => Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		public static GameObject Find(string name) => Engine.SceneObjects().FirstOrDefault(g => g.name == name);
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		internal bool InScene => !destroyed && !transform.root.gameObject.asset;

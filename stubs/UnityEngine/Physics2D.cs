@@ -50,23 +50,22 @@ namespace UnityEngine
 		{
 			var hits = new List<RaycastHit2D>();
 			var dir = direction.normalized;
-			foreach (var g in Engine.SceneObjects().Where(g => g.activeInHierarchy && (layerMask & 1 << g.layer) != 0))
-				foreach (var c in g.components.OfType<Collider2D>().Where(c => c.enabled && !c.destroyed))
+			foreach (var c in Engine.Components<Collider2D>().Where(c => c.enabled && !c.destroyed && (layerMask & 1 << c.gameObject.layer) != 0))
+			{
+				Vector2 center = c.transform.TransformPoint(c.offset);
+				float r = c.Radius + radius;
+				Vector2 m = origin - center;
+				float t;
+				if (m.sqrMagnitude <= r * r) t = 0;
+				else
 				{
-					Vector2 center = c.transform.TransformPoint(c.offset);
-					float r = c.Radius + radius;
-					Vector2 m = origin - center;
-					float t;
-					if (m.sqrMagnitude <= r * r) t = 0;
-					else
-					{
-						float b = m.x * dir.x + m.y * dir.y, disc = b * b - (m.sqrMagnitude - r * r);
-						if (dir == Vector2.zero || b > 0 || disc < 0) continue;
-						t = -b - (float)Math.Sqrt(disc);
-						if (t > distance) continue;
-					}
-					hits.Add(new RaycastHit2D { collider = c, distance = t, point = origin + dir * t });
+					float b = m.x * dir.x + m.y * dir.y, disc = b * b - (m.sqrMagnitude - r * r);
+					if (dir == Vector2.zero || b > 0 || disc < 0) continue;
+					t = -b - (float)Math.Sqrt(disc);
+					if (t > distance) continue;
 				}
+				hits.Add(new RaycastHit2D { collider = c, distance = t, point = origin + dir * t });
+			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
 	}

@@ -82,8 +82,7 @@ namespace UnityEngine
 		public bool orthographic = true;
 		public float orthographicSize = 5;
 
-		public static Camera main => Engine.SceneObjects().Where(g => g.activeInHierarchy)
-			.Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+		public static Camera main => Engine.Components<Camera>().FirstOrDefault(c => c.enabled);
 
 		Vector3 half => new Vector3(orthographicSize * Screen.width / Screen.height, orthographicSize, 1);
 
