@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,11 +11,6 @@ public abstract class GamePlay : Play
 {
 	protected const float Frame = 1 / 60f;
 	static Vector2 cursor;
-
-	/// <summary>A readout line's value ("state", "form", "-hp", "+hp"), without its cutoff.</summary>
-	protected static string Read(string key) =>
-		Manager.m.t.text.Split('\n').First(l => l.StartsWith(key + ":")).Substring(key.Length + 1).Split('/')[0];
-	protected static float Hp(string key) => float.Parse(Read(key), CultureInfo.InvariantCulture);
 
 	protected static void Game(SkipTo skip)
 	{

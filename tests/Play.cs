@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +18,11 @@ public abstract class Play : IDisposable
 	}
 
 	protected static void Wait(float seconds) => GameHost.Run(seconds);
+
+	/// <summary>A line's value in the creature's readout ("state", "form", "-hp", "+hp"), without its cutoff.</summary>
+	protected static string Read(string key) =>
+		Manager.m.t.text.Split('\n').First(l => l.StartsWith(key + ":")).Substring(key.Length + 1).Split('/')[0];
+	protected static float Hp(string key) => float.Parse(Read(key), CultureInfo.InvariantCulture);
 
 	public virtual void Dispose()
 	{

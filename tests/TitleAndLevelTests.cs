@@ -24,10 +24,6 @@ public class TitleAndLevelTests : Play
 	static void Near(float x, float y, Vector2 p, float within = 0.05f) =>
 		Assert.True(Vector2.Distance(new Vector2(x, y), p) < within, "at " + p + ", not (" + x + ", " + y + ")");
 
-	// the creature's -HP, from the Manager's readout
-	static float MinusHp() => float.Parse(Manager.m.t.text.Split('\n').First(l => l.StartsWith("-hp:")).Substring(4).Split('/')[0],
-		System.Globalization.CultureInfo.InvariantCulture);
-
 	static bool OnAWaypoint(Transform enemy) => GameObject.FindObjectsOfType<Transform>()
 		.Any(t => t.name.StartsWith("Waypoint") && Vector2.Distance(t.position, enemy.position) < 0.05f);
 
@@ -186,14 +182,14 @@ public class TitleAndLevelTests : Play
 		var enemy = T("Enemy");
 		var stops = new HashSet<Vector2>();
 		Wait(0.1f);
-		for (int i = 0; i < 600 && MinusHp() == 0; i++)
+		for (int i = 0; i < 600 && Hp("-hp") == 0; i++)
 		{
 			Wait(0.5f);
 			if (OnAWaypoint(enemy))
 				stops.Add(enemy.position);
 		}
 		Assert.True(stops.Count >= 2, "the enemy stopped at only " + string.Join(" ", stops) + " by " + Time.time);
-		Assert.True(MinusHp() > 0, "no punch by " + Time.time);
+		Assert.True(Hp("-hp") > 0, "no punch by " + Time.time);
 	}
 
 	[Fact]
