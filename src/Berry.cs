@@ -84,6 +84,7 @@ public class Berry : MonoBehaviour
         if (yes && fade != null)
         {
             StopCoroutine(fade);
+            fade = null;
         }
 
         if (yes) return;

@@ -121,10 +121,9 @@ public class Egg : MonoBehaviour
         }
         while (true)
         {
+            yield return new WaitForFixedUpdate();
             for (int i = 0; i < bursters.Length; i++)
             {
-
-                yield return new WaitForFixedUpdate();
                 velocities[i].y += -80 * Time.fixedDeltaTime;
                 velocities[i] *= 0.97f;
                 {

@@ -91,14 +91,16 @@ public class EnemyLogicSelreliaWroteThis : MonoBehaviour
                         }
                     }
                 }
-                // Being unseen for longer than the cool-off drops back to patrolling. Start is
-                // rerun as a coroutine to resume the waypoints after one second.
+                // Being unseen for longer than the cool-off drops back to patrolling and calms an
+                // enemy that was not hit. Start is rerun as a coroutine to resume the waypoints
+                // after one second.
                 if (!seenYouNow && mode != 1)
                 {
                     if (Time.time - angeredTime > timeRequiredToCoolOff)
                     {
                         agent.BackToWalking();
                         mode = 1;
+                        if (angerLevel != 3) angerLevel = 0;
                         StartCoroutine(Start());
                     }
                 }
@@ -240,7 +242,7 @@ public class EnemyLogicSelreliaWroteThis : MonoBehaviour
 
     IEnumerator WaitAndMove()
     {
-        if (mode == 1)
+        if (mode == 1 && WPoints.Count > 0)
         {
             yield return new WaitForSeconds(delayBetweenPoints);
             print(agent.name);

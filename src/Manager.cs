@@ -335,7 +335,7 @@ public class Manager : MonoBehaviour
 	{
 		// Birds enter from off-screen at x = 15 or -15.
 		GameObject b = Instantiate(bird, new Vector3((UnityEngine.Random.Range(0,2) == 0 ? 1 : -1) * 15, 8, 0), Quaternion.identity);
-		
+		if (b == null) return;
 		birds.Add(b.GetComponent<Bird>());
 	}
 	

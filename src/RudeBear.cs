@@ -129,6 +129,7 @@ public class RudeBear : MonoBehaviour {
     int frame;
 
     byte state;
+    float spawnSize;
 
 
     /// <summary>
@@ -309,6 +310,8 @@ public class RudeBear : MonoBehaviour {
             Destroy(nom);
         }
         nom = nomz.gameObject;
+        // Stopping BouncySpawn mid-growth would leave the bear small, so it takes its full size.
+        if (state == 255) transform.localScale = spawnSize * Vector3.one;
         StopAllCoroutines();
         StartCoroutine(NomTime(nomz));
         return true;
@@ -473,7 +476,7 @@ public class RudeBear : MonoBehaviour {
 
         // The ++form already changed the field before SetForm. At form 5 this object is destroyed
         // inside SetForm, so nothing that follows runs for it.
-        if(SetForm(++form) > 5) {
+        if(SetForm(++form) >= 5) {
             yield break;
         }
         StartCoroutine(GoodFood(0, true));
@@ -493,6 +496,7 @@ public class RudeBear : MonoBehaviour {
         
         flashing = true;
         negativeHP += value;
+        if (state == 255) transform.localScale = spawnSize * Vector3.one;
         state = 9;
         if(nom != null) {
             Destroy(nom);
@@ -527,7 +531,7 @@ public class RudeBear : MonoBehaviour {
         for(float i = 0;i < 0.8f; i += Time.fixedDeltaTime) {
             vel *= 0.9f;
             transform.position += vel * Time.fixedDeltaTime;
-            yield return new WaitForEndOfFrame();
+            yield return new WaitForFixedUpdate();
         }
 
 
@@ -604,7 +608,6 @@ public class RudeBear : MonoBehaviour {
                 s.transform.rotation = Quaternion.Slerp(s.transform.rotation, Quaternion.Euler(0, 0, 175), 0.1f);
                 float dam = s.transform.rotation.eulerAngles.z;
                 float diff = Mathf.Abs(oldz - dam);
-                diff *= Time.fixedDeltaTime;
                 diff *= Mathf.Deg2Rad;
                 // The effective rolling radius runs from 0.3 upright to 0.45 at 90 degrees.
                 float radiusAtThisPoint = 0.3f + 0.15f * Mathf.Pow(Mathf.Sin(dam * Mathf.Deg2Rad), 2);
@@ -663,7 +666,7 @@ public class RudeBear : MonoBehaviour {
     /// </summary>
     IEnumerator BouncySpawn() {
         state = 255;
-        float finalSize = transform.localScale.z;
+        float finalSize = spawnSize = transform.localScale.z;
         transform.localScale = Vector3.zero;
         float velocity = 0;
         while (true) {

@@ -35,10 +35,13 @@ public class WiggleEverything : MonoBehaviour {
 			foreach (WiggleScript s in AllWiggles) {
 				if (s.enabled && s.spesh) {
 					// Assigning a material replaces the texture offset, so it is carried over to
-					// keep scrolling.
-					Vector2 offset = s.m.material.mainTextureOffset;
+					// keep scrolling. Reading material makes the renderer its own copy, so the
+					// previous copy is destroyed.
+					Material old = s.m.material;
+					Vector2 offset = old.mainTextureOffset;
 					s.m.material = s.mats [(secondaryCounter + s.offset) % s.mats.Length];
 					s.m.material.mainTextureOffset = offset;
+					Destroy (old);
 				}
 			}
 		}

@@ -80,7 +80,7 @@ public abstract class GamePlay : Play
 		Assert.True(Until(() => Read("state") != "6", 4));
 	}
 
-	/// <summary>Waits out the creature's spring in (state 255): food taken then freezes its growth.</summary>
+	/// <summary>Waits out the creature's spring in (state 255).</summary>
 	protected static void Grown() => Assert.True(Until(() => Read("state") != "255", 4));
 
 	protected static Berry Strawberry(float x = -4, float y = 1)
@@ -130,7 +130,12 @@ public class GameTests : GamePlay
 			return Object.FindObjectOfType<RudeBear>() != null;
 		}, 10));
 		Assert.Equal(new[] { "egg", "egg crack 1", "egg crack 2", "egg crack 3", "egg crack 4" }, seen);
-		Wait(Frame);
+		// every shell piece flies out on every fixed step
+		var pieces = Enumerable.Range(1, 3).Select(i => GameObject.Find("Shell " + i).transform).ToList();
+		var start = pieces.Select(p => p.position).ToList();
+		Wait(0.1f);
+		for (int i = 0; i < 3; i++)
+			Assert.True(Vector2.Distance(start[i], pieces[i].position) > 0.6f, "shell " + (i + 1) + " moved " + Vector2.Distance(start[i], pieces[i].position));
 		Assert.Equal("1", Read("form"));
 		Assert.False(egg.GetComponent<SpriteRenderer>().enabled);
 		var shell = GameObject.Find("Shell 1").GetComponent<SpriteRenderer>();

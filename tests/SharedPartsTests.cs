@@ -97,10 +97,12 @@ public class SharedPartsTests : Play
 		var grass = Watch(1, () => S("Grass 1").sprite.name).Distinct().ToList();
 		Assert.Equal(3, grass.Count);
 		var water = G("Water").GetComponent<MeshRenderer>();
-		water.material.mainTextureOffset = new Vector2(0.3f, 0);
+		var copy = water.material;
+		copy.mainTextureOffset = new Vector2(0.3f, 0);
 		var mats = Watch(1, () => water.sharedMaterial.name).Distinct().ToList();
 		Assert.Equal(3, mats.Count);
 		Assert.Equal(new Vector2(0.3f, 0), water.material.mainTextureOffset);
+		Assert.True(copy == null, "the replaced copy of the material is left alive");
 	}
 
 	[Fact]

@@ -190,6 +190,16 @@ public class TitleAndLevelTests : Play
 		}
 		Assert.True(stops.Count >= 2, "the enemy stopped at only " + string.Join(" ", stops) + " by " + Time.time);
 		Assert.True(Hp("-hp") > 0, "no punch by " + Time.time);
+
+		// it fought, so once it has cooled off it hunts the next creature too
+		for (int i = 0; i < 600 && GameObject.Find("Gravestone(Clone)") == null; i++)
+			Wait(0.5f);
+		for (int i = 0; i < 600 && !(RudeBear.Exists() && Hp("-hp") == 0); i++)
+			Wait(0.5f);
+		float hatched = Time.time;
+		for (int i = 0; i < 600 && Hp("-hp") == 0; i++)
+			Wait(0.5f);
+		Assert.True(Hp("-hp") > 0, "the next creature, hatched at " + hatched + ", was left alone until " + Time.time);
 	}
 
 	[Fact]
