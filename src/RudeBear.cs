@@ -189,13 +189,13 @@ public class RudeBear : MonoBehaviour {
         if(Bear == null) {
             return 0;
         }
-        return Bear.SetFormz(f);
+        return Bear.ApplyForm(f);
     }
     /// <summary>
     /// Points the working sprite arrays, mouth pivot and attack point at one form's set. Any value
     /// outside 1 to 4 takes the form 1 set, and form 1 leaves walkSprites unchanged.
     /// </summary>
-    int SetFormz(int f) {
+    int ApplyForm(int f) {
         form = f;
         transmitters[0].SetLoop(false, false);
         switch (form) {
@@ -303,7 +303,6 @@ public class RudeBear : MonoBehaviour {
         if (!Free()) {
             return false;
         }
-#pragma warning disable CS0252
         // Any berry still being eaten is destroyed first, and StopAllCoroutines then ends its
         // NomTime before the new berry's starts.
         if (nom != null) {
@@ -315,7 +314,6 @@ public class RudeBear : MonoBehaviour {
         StopAllCoroutines();
         StartCoroutine(NomTime(nomz));
         return true;
-#pragma warning restore CS0252
     }
 
 
@@ -606,11 +604,11 @@ public class RudeBear : MonoBehaviour {
             while (true) {
                 float oldz = s.transform.rotation.eulerAngles.z;
                 s.transform.rotation = Quaternion.Slerp(s.transform.rotation, Quaternion.Euler(0, 0, 175), 0.1f);
-                float dam = s.transform.rotation.eulerAngles.z;
-                float diff = Mathf.Abs(oldz - dam);
+                float newz = s.transform.rotation.eulerAngles.z;
+                float diff = Mathf.Abs(oldz - newz);
                 diff *= Mathf.Deg2Rad;
                 // The effective rolling radius runs from 0.3 upright to 0.45 at 90 degrees.
-                float radiusAtThisPoint = 0.3f + 0.15f * Mathf.Pow(Mathf.Sin(dam * Mathf.Deg2Rad), 2);
+                float radiusAtThisPoint = 0.3f + 0.15f * Mathf.Pow(Mathf.Sin(newz * Mathf.Deg2Rad), 2);
                 float tractionDistance = diff * radiusAtThisPoint;
                 
                 
@@ -702,7 +700,7 @@ public class RudeBear : MonoBehaviour {
             // In form 1 the sprite's height follows its tilt: 0.362 upright, and up to 0.488 at 90
             // degrees.
             float yy = 0.5f - 0.5f * Mathf.Cos(s.transform.eulerAngles.z * Mathf.Deg2Rad * 2);
-            s.transform.localPosition = new Vector3(0, 0.362f + 0.126f * 1f * yy, 0);
+            s.transform.localPosition = new Vector3(0, 0.362f + 0.126f * yy, 0);
         }
     }
     void StateMachine() {
@@ -780,14 +778,14 @@ public class RudeBear : MonoBehaviour {
 
             case 2: //rand rotate
                 Vector3 normDir = ((Vector2)(desiredPos - transform.position)).normalized;
-                float gay = -1;
+                float spin = -1;
                 if (desiredPos.x < transform.position.x) {
-                    gay = 1;
+                    spin = 1;
                 }
-                gay *= 5;
+                spin *= 5;
                 // angVel approaches 5 degrees per fixed step, turning toward the target, and
                 // forward speed is proportional to the spin.
-                angVel += ((gay / Time.fixedDeltaTime) - angVel) * 0.1f;
+                angVel += ((spin / Time.fixedDeltaTime) - angVel) * 0.1f;
 
                 s.transform.Rotate(0, 0, angVel * Time.fixedDeltaTime);
 
@@ -815,7 +813,6 @@ public class RudeBear : MonoBehaviour {
 
 
             case 3: //rand rotating
-                float prevAngVel = angVel;
                 angVel += (Mathf.Deg2Rad * (desAng - (((s.transform.rotation.eulerAngles.z)) % 360)) * 0.2f) / Time.fixedDeltaTime;
                 angVel *= 0.9f;
                 float mult = 1 + 0.2f * Mathf.Pow(Mathf.Cos(Mathf.Deg2Rad * s.transform.rotation.eulerAngles.z), 2);
