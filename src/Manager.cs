@@ -62,14 +62,14 @@ public class Manager : MonoBehaviour
 	/// True means birds begin now, in two to four seconds; false only schedules a replacement ten
 	/// to sixteen seconds out.
 	/// </summary>
-	public void StartBirdSpawn(bool simplyRubles)
+	public void StartBirdSpawn(bool startNow)
 	{
-		if (simplyRubles)
+		if (startNow)
 		{
 			state = 2;
 		}
 		
-		if (simplyRubles)
+		if (startNow)
 			spawnBirdTime = Time.time + UnityEngine.Random.Range(2f, 4f);
 		else
 			spawnBirdTime = Time.time + UnityEngine.Random.Range(10f, 16f);
@@ -137,7 +137,7 @@ public class Manager : MonoBehaviour
 		// Captured once, so sprites spawned later are not faded.
 		SpriteRenderer[] allS = FindObjectsOfType(typeof(SpriteRenderer)) as SpriteRenderer[];
 		
-		float test = 1f;
+		float remaining = 1f;
 		
 		yield return new WaitForSeconds(0.1f);
 		
@@ -146,9 +146,9 @@ public class Manager : MonoBehaviour
 		// Blocks every spawn made through this class's Instantiate during the fade.
 		doNotSpawnNewShit = true;
 		// Each fixed step scales by 0.94, so reaching 0.01 takes about 75 steps.
-		while (test > 0.01f)
+		while (remaining > 0.01f)
 		{
-			test *= fadeVal;
+			remaining *= fadeVal;
 			
 			// Faded sprites may be destroyed mid-loop; errors are swallowed so quitting still
 			// happens.
@@ -192,7 +192,7 @@ public class Manager : MonoBehaviour
 		
 		state = 0;
 		
-		string version = string.Empty + System.Environment.OSVersion.Version;
+		string version = System.Environment.OSVersion.Version.ToString();
 		
 		// Version 6.1 selects the Windows 7 variants of the crash screen and prompts.
 		win7 = version.StartsWith("6.1");
@@ -346,7 +346,6 @@ public class Manager : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		bool d = true;
 		// Plants spawn only in states 1 to 4.
 		if (state >= 1 && state < 5)
 		if (Time.time > spawnPlantTime)
@@ -369,7 +368,7 @@ public class Manager : MonoBehaviour
 		Input.GetKeyDown(KeyCode.K))
 		{
 			MeshRenderer m = t.GetComponent<MeshRenderer>();
-				m.enabled ^= d;
+				m.enabled = !m.enabled;
 		}
 	}
 	
