@@ -149,7 +149,7 @@ public class Bird : MonoBehaviour
                 if (frame != pFrame && frame == 2) a.PlayOneShot(1);
 
                 SS(flyingSprites[frame]);
-                s.transform.localPosition = new Vector3(0, 0.4f * Mathf.Cos(frameCounter / flyingSprites.Length * 3.1415927f * 2f + 1.1780972f), 0);
+                s.transform.localPosition = new Vector3(0, 0.4f * Mathf.Cos(frameCounter / flyingSprites.Length * Mathf.PI * 2f + Mathf.PI * 3 / 8), 0);
                 break;
             case 1:
                 SS(attackingSprites[0]);
@@ -191,7 +191,7 @@ public class Bird : MonoBehaviour
                         state = 2;
                     }
                 }
-                v += attackVector * Time.fixedDeltaTime * 1f;
+                v += attackVector * Time.fixedDeltaTime;
                 transform.position += (Vector3) v * Time.fixedDeltaTime;
                 if (counter > 40) transform.localScale = new Vector3(RudeBear.Pos().x < transform.position.x ? -1 : 1, 1, 1) * transform.localScale.z;
 

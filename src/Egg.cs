@@ -116,7 +116,7 @@ public class Egg : MonoBehaviour
         Vector3[] velocities = new Vector3[bursters.Length];
         for (int b = 0; b < bursters.Length; b++)
         {
-            velocities[b] = (Vector3) (((Vector2)(bursters[b].position - transform.position)).normalized * 13.5f);
+            velocities[b] = ((Vector2)(bursters[b].position - transform.position)).normalized * 13.5f;
             bursters[b].parent = null;
         }
         while (true)
