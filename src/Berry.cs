@@ -169,10 +169,10 @@ public class Berry : MonoBehaviour
                 {
                     // nomOffset.y is used as the cast radius. Layer mask 1 << 9 limits hits to
                     // layer 9.
-                    RaycastHit2D shitShit = Physics2D.CircleCast(transform.position + nomOffset, nomOffset.y, Vector2.zero, 1f, 1 << 9);
-                    if (shitShit)
+                    RaycastHit2D hit = Physics2D.CircleCast(transform.position + nomOffset, nomOffset.y, Vector2.zero, 1f, 1 << 9);
+                    if (hit)
                     {
-                        Bird b = shitShit.collider.GetComponentInParent<Bird>();
+                        Bird b = hit.collider.GetComponentInParent<Bird>();
                         if (b != null)
                         {
                             b.Shit();

@@ -66,8 +66,6 @@ public class MouseControllable : MonoBehaviour
 		
 		if (controlled)
 		{
-			Vector2 distance = (Vector2)Input.mousePosition - (Vector2)anchorPoint;
-			
 			transform.position = anchorPoint + Cam.c.ScreenToWorldPoint(Input.mousePosition);
 		}
 		
