@@ -34,11 +34,7 @@ public class Vlambeer : MonoBehaviour {
 
 		Vector2 dir = (position - Cam.t.transform.position).normalized;
 
-		float radarmax = 16;
 		float dist = (position - Cam.t.transform.position).magnitude;
-		if (dist < radarmax) {
-			float temp = radarmax - Mathf.Sqrt (magnitude);
-		}
 
 		// Only impacts within 20 units tilt the camera.
 		if (dist < 20) {
@@ -51,10 +47,7 @@ public class Vlambeer : MonoBehaviour {
 		// Only very close impacts, within 2 units, also push the camera away along the impact
 		// direction.
 		if (dist < 2) {
-			Vector3 camT = Cam.t.position;
-			Vector3 rbPos = RudeBear.Pos ();
-			Vector3 sPos = camT - (Vector3)dir * magnitude;
-			Cam.t.position = sPos;
+			Cam.t.position -= (Vector3)dir * magnitude;
 		}
 	}
 
