@@ -20,11 +20,11 @@ public class TextType : MonoBehaviour {
 		for (int i = 0; i < all.Count; i++) {
 			// Letters sit 0.9 apart around this object: with four letters, x is -1.8, -0.9, 0 and
 			// 0.9.
-			all [i].transform.position = transform.position + new Vector3 ((float)(0.9 * (i - (float)all.Count / 2)), Quotient(i), 0);
+			all [i].transform.position = transform.position + new Vector3 ((float)(0.9 * (i - (float)all.Count / 2)), WaveHeight(i), 0);
 		}
 	}
 
-	float Quotient(int i)
+	float WaveHeight(int i)
 	{
 			// Each letter's phase lags 0.4 rad behind the previous one. Real time keeps it moving
 			// when timeScale is zero.
@@ -40,15 +40,15 @@ public class TextType : MonoBehaviour {
 
 
 			} else {
-				GameObject oop; oop = Instantiate (textPrefab, transform.position, Quaternion.identity);
-				foreach (TextMesh t in oop.GetComponentsInChildren<TextMesh> ()) {
-					t.text = string.Empty + letter;
+				GameObject letterObject = Instantiate (textPrefab, transform.position, Quaternion.identity);
+				foreach (TextMesh t in letterObject.GetComponentsInChildren<TextMesh> ()) {
+					t.text = letter.ToString();
 				}
-				all.Add (oop);
+				all.Add (letterObject);
 				// Repositions at once so the new letter does not sit at the centre until the next
 				// Update.
 				for (int i = 0; i < all.Count; i++) {
-					all [i].transform.position = transform.position + new Vector3 ((float)(0.9 * (i - (float)all.Count / 2)), Quotient(i), 0);
+					all [i].transform.position = transform.position + new Vector3 ((float)(0.9 * (i - (float)all.Count / 2)), WaveHeight(i), 0);
 				}
 				yield return new WaitForSeconds (0.04f);
 			}
