@@ -4,13 +4,13 @@ using UnityEngine;
 
 public class Plant : MonoBehaviour
 {
-	float spawnTime;
+	float lifetime;
     void Awake()
     {
 		transform.position += offset;
 		
 		// Seconds the plant lives after reaching full size.
-		spawnTime = Random.Range(3f, 5f);
+		lifetime = Random.Range(3f, 5f);
 		
 		StartCoroutine(BouncySpawn());
     }
@@ -79,7 +79,7 @@ public class Plant : MonoBehaviour
 		}
 		
 		
-		yield return new WaitForSeconds(spawnTime);
+		yield return new WaitForSeconds(lifetime);
 		
 		if (m != null)
 		{
