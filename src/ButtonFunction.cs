@@ -26,16 +26,16 @@ public class ButtonFunction : UIButton
         a = GetComponent<AudioTransmitter>();
     }
 
-    Coroutine boop;
+    Coroutine scaling;
     public GameObject quitMenu;
 
     void MenuOn(bool yes)
     {
-        if (boop != null) StopCoroutine(boop);
-        boop = StartCoroutine(MenYou(yes));
+        if (scaling != null) StopCoroutine(scaling);
+        scaling = StartCoroutine(ScaleMenu(yes));
     }
 
-    IEnumerator MenYou(bool on)
+    IEnumerator ScaleMenu(bool on)
     {
         if (on) quitMenu.SetActive(true);
 

@@ -46,11 +46,11 @@ public class EnemyLogicSelreliaWroteThis : MonoBehaviour
             {
                 // Sweeps the ray over an 8-frame cycle of up to 9 degrees each side; counts 0 to 7
                 // give 0, 6.4, 9, 6.4, 0, -6.4, -9 and -6.4 degrees.
-                float rayDelay = 9 * Mathf.Sin(raycastcount * Mathf.PI * 2/8);
+                float rayAngle = 9 * Mathf.Sin(raycastcount * Mathf.PI * 2/8);
                 // The mask holds layers 0, 9 and 12, so a collider on those layers nearer than the
                 // player blocks the sighting.
-                hit = Physics2D.Raycast(transform.position + new Vector3(0,2), Quaternion.Euler(0,0,rayDelay) * lastDirection, visionDistance, 1 << 0 | 1 << 9 | 1 << 12);
-                Debug.DrawRay(transform.position + new Vector3(0, 2), Quaternion.Euler(0, 0, rayDelay) * lastDirection * visionDistance, Color.red, 1);
+                hit = Physics2D.Raycast(transform.position + new Vector3(0,2), Quaternion.Euler(0,0,rayAngle) * lastDirection, visionDistance, 1 << 0 | 1 << 9 | 1 << 12);
+                Debug.DrawRay(transform.position + new Vector3(0, 2), Quaternion.Euler(0, 0, rayAngle) * lastDirection * visionDistance, Color.red, 1);
                 if (hit)
                 {
                     if (hit.collider && hit.collider.GetComponentInParent<RudeBear>())
@@ -126,18 +126,18 @@ public class EnemyLogicSelreliaWroteThis : MonoBehaviour
         }else if(mode == 3)
         {
             agent.SetDestination(RudeBear.Pos());
-            // Punch range is 6 units. FALCOOOW starts an attack only when the agent is idle, off
+            // Punch range is 6 units. TryPunch starts an attack only when the agent is idle, off
             // cooldown and not taking damage.
             if(workingDist < 6)
             {
-                FALCOOOW();
+                TryPunch();
             }
         }
        
         
     }
 
-    private void FALCOOOW()
+    private void TryPunch()
     {
         if (agent.attacking == 0)
         {
